@@ -70,10 +70,11 @@ namespace DORREVEX.DF.Domain {
 
         private void Read(string folder, string path, FileX parent) {
             foreach (FileSystemInfo entry in new DirectoryInfo(folder).EnumerateFileSystemInfos()) {
-                string star = path.StartsWith("*") || entry.Name.StartsWith("*") ? "*" : "";
+                string name = entry.Name.TrimStart('*');
+                string star = path.StartsWith("*") || name != entry.Name ? "*" : "";
                 FileX file = new FileX {
-                    NodeText = entry.Name.TrimStart('*'),
-                    FullPath = star + path.TrimStart('*') + "\\" + entry.Name.TrimStart('*'),
+                    NodeText = name,
+                    FullPath = star + path.TrimStart('*') + "\\" + name,
                     Type = entry is DirectoryInfo ? FileItemType.Directory : FileItemType.File
                 };
                 parent.Nodes.Add(file);

@@ -42,7 +42,9 @@ namespace DORREVEX.DF.Plugin.LinuxDataParse.Tests {
                     File.WriteAllText(Path.Combine(root, path), "");
                 }
             }
-            return new Partition(root, isOS);
+            Partition partition = new Partition(root, isOS);
+            Directory.Delete(root, true);
+            return partition;
         }
 
         [Fact]
