@@ -10,8 +10,8 @@ namespace Example {
     /// The chat folder in a user's home.
     /// </summary>
     public class ChatTrail : IMTrailPathInfo {
-        protected override string GetTraiPath(string dickPath, string userName, EnumOSType windowsOsType) {
-            return dickPath + @"\home\" + userName + @"\.chat";
+        protected override string GetTraiPath(string diskPath, string userName, EnumOSType windowsOsType) {
+            return diskPath + @"\home\" + userName + @"\.chat";
         }
     }
 
