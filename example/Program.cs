@@ -10,7 +10,7 @@ namespace Example {
     /// The chat folder in a user's home.
     /// </summary>
     public class ChatTrail : IMTrailPathInfo {
-        protected override string GetTraiPath(string diskPath, string userName, EnumOSType windowsOsType) {
+        protected override string GetTraiPath(string diskPath, string userName, EnumOSType osType) {
             return diskPath + @"\home\" + userName + @"\.chat";
         }
     }

@@ -10,8 +10,8 @@ namespace DORREVEX.DF.Plugin.LinuxDataParse.Tests {
     public class TestTrail : IMTrailPathInfo {
         private int calls;
 
-        protected override string GetTraiPath(string diskPath, string userName, EnumOSType windowsOsType) {
-            return diskPath + "\\" + userName + "\\" + windowsOsType + ++calls;
+        protected override string GetTraiPath(string diskPath, string userName, EnumOSType osType) {
+            return diskPath + "\\" + userName + "\\" + osType + ++calls;
         }
     }
 
