@@ -32,9 +32,9 @@ namespace DORREVEX.DF.Plugin.LinuxDataParse {
         /// </summary>
         /// <param name="osPartitions">分区</param>
         protected virtual List<DFTreeNode> GetIMHistoryInfo(IEnumerable<Partition> osPartitions) {
-            var andSaveNodes = new List<DFTreeNode>();
-            andSaveNodes.AddRange(GetHistorys(osPartitions));
-            return andSaveNodes;
+            var nodes = new List<DFTreeNode>();
+            nodes.AddRange(GetHistorys(osPartitions));
+            return nodes;
         }
         #endregion
 
