@@ -62,7 +62,7 @@ namespace DORREVEX.DF.Plugin.LinuxDataParse {
         /// folder found under two keys yields duplicates. K is only constrained, not used here.
         /// </summary>
         protected IEnumerable<T> CreateImNode<T, K>(Device device, string excludeDirectory, IEnumerable<Tuple<string, bool>> pathsKey, Func<Domain.IMIdInfo, T> func) where T : DFTreeNode where K : IMTrailPathInfo, new() {
-            ICollection<Domain.IMIdInfo> diviceInfo = new List<Domain.IMIdInfo>();
+            ICollection<Domain.IMIdInfo> accounts = new List<Domain.IMIdInfo>();
             foreach (var item in device.GetOSPartitions()) {
                 foreach (var key in pathsKey) {
                     if (!key.Item2) {
@@ -85,7 +85,7 @@ namespace DORREVEX.DF.Plugin.LinuxDataParse {
                                     return !file.FullPath.EndsWith(excludeDirectory);
                                 })) {
                                     string ucDir = GetUcUsrDirPath(n);
-                                    diviceInfo.Add(new Domain.IMIdInfo {
+                                    accounts.Add(new Domain.IMIdInfo {
                                         IDPath = ucDir,
                                         ID = ucDir.Substring(ucDir.LastIndexOf("\\") + 1)
                                     });
@@ -96,7 +96,7 @@ namespace DORREVEX.DF.Plugin.LinuxDataParse {
                 }
             }
             // Deferred: func runs for each account only when the caller enumerates the result.
-            return diviceInfo.Select(func);
+            return accounts.Select(func);
         }
 
         /// <summary>
